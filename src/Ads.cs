@@ -2,8 +2,6 @@ using UnityEngine;
 using Heyzap;
 using UnityEngine.Events;
 using System.Collections;
-using UnityEngine.Advertisements;
-using pelvelix;
 
 /// <summary>
 /// Heyzap ad manager. Rewarded ads stay active even when ads are removed; only banners and

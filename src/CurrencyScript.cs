@@ -1,7 +1,6 @@
 using UnityEngine;
 using Alrenix.Framework.Utility;
 using Alrenix.Framework.Stats;
-using pelvelix;
 using Alrenix.Framework.Events;
 
 /// <summary>
@@ -23,7 +22,7 @@ public class CurrencyScript : Pickup
         var stat = Singleton<StatManager>.Instance.GetStatValue("TotalCurrency");
 
         // A stat that does not exist yet starts at 0 before the increment.
-        if (stat.type == StatType.UnknownStat)
+        if (stat.type == StatDataType.Null)
             stat.SetValue(0);
 
         int newStatValue = stat.GetValue<int>();

@@ -2,7 +2,6 @@ using Alrenix.Framework.Stats;
 using Alrenix.Framework.Utility;
 using Alrenix.Module.Character;
 using UnityEngine;
-using DoozyUI;
 using DG.Tweening;
 using VoxelBusters.NativePlugins;
 using Alrenix.Module.IAP;

@@ -1,4 +1,3 @@
-using Alrenix.Framework.Components;
 using UnityEngine;
 using Alrenix.Framework.Utility;
 using Alrenix.Module.Leaderboard;

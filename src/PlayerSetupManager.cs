@@ -1,7 +1,6 @@
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Utility;
 using Alrenix.Module.Character;
-using Alrenix.Module.DialogueSystem.Utility;
 using System.Reflection;
 using UnityEngine;
 

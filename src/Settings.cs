@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DoozyUI;
 using DG.Tweening;
 using UnityEngine.UI;
 using Alrenix.Framework.Utility;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Alrenix.Framework.Components;
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Utility;
 using MovementEffects;

@@ -1,0 +1,325 @@
+// Stand-in for the native plug-in (billing, game services, sharing, native UI and utility). Billing
+// is a store stand-in that answers unpaid; game services is a plain sign-in and leaderboard
+// stand-in kept in memory; sharing, alerts and store links print what they would show.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+
+public static class NPBinding
+{
+    internal static Billing billing = new Billing();
+    internal static GameServices gameServices = new GameServices();
+
+    public static Billing Billing
+    {
+        get { return billing; }
+    }
+
+    public static GameServices GameServices
+    {
+        get { return gameServices; }
+    }
+
+    public static Sharing Sharing { get; } = new Sharing();
+    public static NativeUI UI { get; } = new NativeUI();
+    public static NativeUtility Utility { get; } = new NativeUtility();
+}
+
+public static class NPSettings
+{
+    public static BillingSettings Billing { get; } = new BillingSettings();
+}
+
+namespace VoxelBusters.NativePlugins
+{
+    public class BillingSettings
+    {
+        /// <summary>
+        /// The products the host configures.
+        /// </summary>
+        public BillingProduct[] Products { get; set; } = new BillingProduct[0];
+    }
+
+    public class BillingProduct
+    {
+        public string Name { get; set; }
+        public string ProductIdentifier { get; set; }
+        public float Price { get; set; }
+    }
+
+    public enum eBillingTransactionState
+    {
+        PURCHASED,
+        FAILED
+    }
+
+    public enum eBillingTransactionVerificationState
+    {
+        SUCCESS,
+        FAILED
+    }
+
+    public class BillingTransaction
+    {
+        public string ProductIdentifier { get; internal set; }
+        public eBillingTransactionState TransactionState { get; internal set; }
+        public eBillingTransactionVerificationState VerificationState { get; internal set; }
+        public DateTime TransactionDateUTC { get; internal set; }
+        public DateTime TransactionDateLocal { get; internal set; }
+        public string TransactionIdentifier { get; internal set; }
+        public string TransactionReceipt { get; internal set; }
+        public string Error { get; internal set; }
+
+        public void OnCustomVerificationFinished(eBillingTransactionVerificationState state)
+        {
+            VerificationState = state;
+        }
+    }
+
+    /// <summary>
+    /// Answers at once through its events. Unpaid unless a test has set StoreControl.Paid.
+    /// </summary>
+    public class Billing
+    {
+        public delegate void ProductsRequestCompletion(BillingProduct[] products, string error);
+        public delegate void PurchaseCompletion(BillingTransaction transaction);
+        public delegate void RestoreCompletion(BillingTransaction[] transactions, string error);
+
+        public static event ProductsRequestCompletion DidFinishRequestForBillingProductsEvent;
+        public static event PurchaseCompletion DidFinishProductPurchaseEvent;
+        public static event RestoreCompletion DidFinishRestoringPurchasesEvent;
+
+        internal readonly List<string> bought = new List<string>();
+
+        internal static void ClearEvents()
+        {
+            DidFinishRequestForBillingProductsEvent = null;
+            DidFinishProductPurchaseEvent = null;
+            DidFinishRestoringPurchasesEvent = null;
+        }
+
+        public void RequestForBillingProducts(BillingProduct[] products)
+        {
+            Console.WriteLine("[store] products requested");
+            if (StoreControl.StoreError != null)
+            {
+                DidFinishRequestForBillingProductsEvent?.Invoke(null, StoreControl.StoreError);
+            }
+            else
+            {
+                DidFinishRequestForBillingProductsEvent?.Invoke(products, null);
+            }
+        }
+
+        public void BuyProduct(BillingProduct product)
+        {
+            bool paid = StoreControl.Paid;
+            Console.WriteLine("[store] buy " + product.ProductIdentifier + (paid ? ": paid" : ": not paid"));
+            if (paid)
+            {
+                bought.Add(product.ProductIdentifier);
+            }
+            DidFinishProductPurchaseEvent?.Invoke(Transaction(product.ProductIdentifier, paid));
+        }
+
+        public bool IsProductPurchased(BillingProduct product)
+        {
+            return StoreControl.Paid && bought.Contains(product.ProductIdentifier);
+        }
+
+        public void RestorePurchases()
+        {
+            Console.WriteLine("[store] restore purchases: " + bought.Count + " found");
+            DidFinishRestoringPurchasesEvent?.Invoke(bought.Select(id => Transaction(id, true)).ToArray(), null);
+        }
+
+        private static BillingTransaction Transaction(string productId, bool paid)
+        {
+            return new BillingTransaction
+            {
+                ProductIdentifier = productId,
+                TransactionState = paid ? eBillingTransactionState.PURCHASED : eBillingTransactionState.FAILED,
+                VerificationState = paid ? eBillingTransactionVerificationState.SUCCESS : eBillingTransactionVerificationState.FAILED,
+                TransactionDateUTC = DateTime.UtcNow,
+                TransactionDateLocal = DateTime.Now,
+                TransactionIdentifier = Guid.NewGuid().ToString(),
+                TransactionReceipt = string.Empty,
+                Error = paid ? null : "payment not completed"
+            };
+        }
+    }
+
+    /// <summary>
+    /// The host's side of the store stand-in, not part of the imitated API. Only a test's own call
+    /// sets Paid or StoreError.
+    /// </summary>
+    public static class StoreControl
+    {
+        public static bool Paid { get; set; }
+        public static string StoreError { get; set; }
+
+        public static void Reset()
+        {
+            Paid = false;
+            StoreError = null;
+            Billing.ClearEvents();
+            NPBinding.billing = new Billing();
+            NPBinding.gameServices = new GameServices();
+        }
+    }
+
+    public enum eLeaderboardTimeScope
+    {
+        ALL_TIME
+    }
+
+    public class Score
+    {
+        public int Rank { get; internal set; }
+        public string User { get; internal set; }
+        public long Value { get; internal set; }
+    }
+
+    public class LocalUser
+    {
+        public bool IsAuthenticated { get; private set; }
+
+        public void Authenticate(Action<bool, string> onCompletion)
+        {
+            IsAuthenticated = true;
+            Console.WriteLine("[game services] signed in");
+            onCompletion(true, null);
+        }
+    }
+
+    public class Leaderboard
+    {
+        internal string id;
+        internal GameServices services;
+
+        /// <summary>
+        /// The reported scores, best first; the second argument is the local user's best.
+        /// </summary>
+        public void LoadTopScores(Action<Score[], Score, string> onCompletion)
+        {
+            Score[] top = services.TopScores(id);
+            onCompletion(top, top.FirstOrDefault(), null);
+        }
+    }
+
+    public class GameServices
+    {
+        private readonly Dictionary<string, List<long>> reported = new Dictionary<string, List<long>>();
+
+        public LocalUser LocalUser { get; } = new LocalUser();
+
+        public bool IsAvailable()
+        {
+            return true;
+        }
+
+        public Leaderboard CreateLeaderboardWithGlobalID(string globalId)
+        {
+            if (!reported.ContainsKey(globalId))
+            {
+                reported[globalId] = new List<long>();
+            }
+            return new Leaderboard { id = globalId, services = this };
+        }
+
+        public void ReportScoreWithGlobalID(string globalId, long score, Action<bool, string> onCompletion)
+        {
+            if (!LocalUser.IsAuthenticated || !reported.ContainsKey(globalId))
+            {
+                onCompletion(false, LocalUser.IsAuthenticated ? "no leaderboard " + globalId : "not signed in");
+                return;
+            }
+            reported[globalId].Add(score);
+            onCompletion(true, null);
+        }
+
+        internal Score[] TopScores(string globalId)
+        {
+            return reported[globalId].OrderByDescending(s => s)
+                .Select((s, i) => new Score { Rank = i + 1, User = "Player", Value = s }).ToArray();
+        }
+
+        public void ShowLeaderboardUIWithGlobalID(string globalId, eLeaderboardTimeScope timeScope, Action<string> onCompletion)
+        {
+            Console.WriteLine("[leaderboard " + globalId + "]");
+            foreach (Score score in reported.ContainsKey(globalId) ? TopScores(globalId) : new Score[0])
+            {
+                Console.WriteLine("  " + score.Rank + ". " + score.User + " " + score.Value);
+            }
+            onCompletion(null);
+        }
+    }
+
+    public enum eShareResult
+    {
+        CLOSED
+    }
+
+    public class ShareSheet
+    {
+        public string Text { get; set; }
+        public string ImagePath { get; private set; }
+
+        public void AttachImageAtPath(string path)
+        {
+            ImagePath = path;
+        }
+    }
+
+    public class Sharing
+    {
+        public ShareSheet LastShown { get; private set; }
+
+        public void ShowView(ShareSheet sheet, Action<eShareResult> onCompletion)
+        {
+            LastShown = sheet;
+            Console.WriteLine("[share] " + sheet.Text + " (image " + sheet.ImagePath + ")");
+            onCompletion(eShareResult.CLOSED);
+        }
+    }
+
+    public class NativeUI
+    {
+        public void ShowAlertDialogWithSingleButton(string title, string message, string button)
+        {
+            Console.WriteLine("[alert] " + title + " [" + button + "]");
+        }
+
+        public void SetPopoverPointAtLastTouchPosition()
+        {
+        }
+    }
+
+    public class NativeUtility
+    {
+        public void OpenStoreLink(string applicationId)
+        {
+            Console.WriteLine("[store link] " + applicationId);
+        }
+
+        public string GetBundleIdentifier()
+        {
+            return Application.identifier;
+        }
+    }
+}
+
+namespace VoxelBusters.Utility
+{
+    public static class MonoBehaviourExtensions
+    {
+        /// <summary>
+        /// The plug-in pauses nothing here, so there is nothing to resume.
+        /// </summary>
+        public static void ResumeUnity(this MonoBehaviour behaviour)
+        {
+        }
+    }
+}
