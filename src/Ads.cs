@@ -88,6 +88,34 @@ public class Ads : MonoBehaviour
         // Runs whether ads are enabled or not, so rewarded ads stay available.
         StartCoroutine(RewardRoutine());
 
+        //Event from incentivized ad state
+        HZIncentivizedAd.SetDisplayListener((adState, tag) => {
+            Debug.Log("heyzap: incentivized: " + adState + ", " + tag);
+            switch (adState)
+            {
+                case "show":
+                    //Fetch a new incentivized ad
+                    AudioController._.mixer.GetFloat("MasterVolume", out bufferVolumeMusic);
+                    AudioController._.mixer.SetFloat("MasterVolume", -80);
+                    HZIncentivizedAd.Fetch();
+                    break;
+
+                // The saved level is restored on both the incomplete and complete results, then
+                // the matching callback runs.
+                case "incentivized_result_incomplete":
+                    //Access variable or do whatever here when user closed ad without completing
+                    AudioController._.mixer.SetFloat("MasterVolume", bufferVolumeMusic);
+                    DoNoRewardAction();
+                    break;
+
+                case "incentivized_result_complete":
+                    //Access variable or do whatever here when user gets reward
+                    AudioController._.mixer.SetFloat("MasterVolume", bufferVolumeMusic);
+                    DoRewardAction();
+                    break;
+            }
+        });
+
         if (!adsEnabled)
         {
             return;
@@ -118,34 +146,6 @@ public class Ads : MonoBehaviour
             }
         });
 
-
-        //Event from incentivized ad state
-        HZIncentivizedAd.SetDisplayListener((adState, tag) => {
-            Debug.Log("heyzap: incentivized: " + adState + ", " + tag);
-            switch (adState)
-            {
-                case "show":
-                    //Fetch a new incentivized ad
-                    AudioController._.mixer.GetFloat("MasterVolume", out bufferVolumeMusic);
-                    AudioController._.mixer.SetFloat("MasterVolume", -80);
-                    HZIncentivizedAd.Fetch();
-                    break;
-
-                // The saved level is restored on both the incomplete and complete results, then
-                // the matching callback runs.
-                case "incentivized_result_incomplete":
-                    //Access variable or do whatever here when user closed ad without completing
-                    AudioController._.mixer.SetFloat("MasterVolume", bufferVolumeMusic);
-                    DoNoRewardAction();
-                    break;
-
-                case "incentivized_result_complete":
-                    //Access variable or do whatever here when user gets reward
-                    AudioController._.mixer.SetFloat("MasterVolume", bufferVolumeMusic);
-                    DoRewardAction();
-                    break;
-            }
-        });
 
         //Event from banner ad state
         HZBannerAd.SetDisplayListener((adState, tag) => {

@@ -42,7 +42,6 @@ public class CurrencyScript : Pickup
 
     protected override void Disable()
     {
-        // Returns this object through the heart pool.
-        creator.DeactivateHeart(gameObject);
+        creator.DeactivateCurrency(gameObject);
     }
 }

@@ -142,9 +142,9 @@ public class PlayerController : MonoBehaviour {
 		if(!dead && started && !waitingAfterRevive)
 		{
                 playTime += Time.fixedDeltaTime;
-                float time = playTime / playTimeMaxSpeed;
-                // With the defaults 1 to 3 over 120 s: 60 s gives 2.0. Nothing clamps this, so
-                // after 240 s it reaches 5.
+                float time = System.Math.Min(playTime / playTimeMaxSpeed, 1f);
+                // With the defaults 1 to 3 over 120 s: 60 s gives 2.0, and from 120 s on it stays
+                // at 3.
                 timeScale = startTimeScale + (timeScaleLimit - startTimeScale) * time;
 		}
 

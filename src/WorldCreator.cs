@@ -384,10 +384,10 @@ public class WorldCreator : MonoBehaviour
                 activeCurrency.Add(c);
                 c.SetActive(true);
                 c.transform.position = currencySpawnPosition;
+                c.GetComponent<CurrencyScript>().SetCreator(this);
             }
             else
             {
-                // Only new coins get SetCreator; pooled ones keep the link they were given.
                 GameObject c = Instantiate(currencyPrefab, currencySpawnPosition, new Quaternion());
                 c.GetComponent<CurrencyScript>().SetCreator(this);
                 activeCurrency.Add(c);
@@ -440,6 +440,7 @@ public class WorldCreator : MonoBehaviour
             activeHearts.Add(h);
             h.SetActive(true);
             h.transform.position = position;
+            h.GetComponent<heartScript>().SetCreator(this);
         }
         else
         {

@@ -186,11 +186,41 @@ namespace VoxelBusters.NativePlugins
     {
         public bool IsAuthenticated { get; private set; }
 
+        /// <summary>
+        /// Signs in on the next frame, as a sign-in takes its time.
+        /// </summary>
         public void Authenticate(Action<bool, string> onCompletion)
         {
-            IsAuthenticated = true;
-            Console.WriteLine("[game services] signed in");
-            onCompletion(true, null);
+            NextFrame.Run(() =>
+            {
+                IsAuthenticated = true;
+                Console.WriteLine("[game services] signed in");
+                onCompletion(true, null);
+            });
+        }
+    }
+
+    internal class NextFrame : MonoBehaviour
+    {
+        private static NextFrame runner;
+        private readonly List<Action> pending = new List<Action>();
+
+        internal static void Run(Action action)
+        {
+            if (runner == null)
+            {
+                var go = new GameObject("Native Plugin Callbacks");
+                DontDestroyOnLoad(go);
+                runner = go.AddComponent<NextFrame>();
+            }
+            runner.pending.Add(action);
+        }
+
+        void Update()
+        {
+            List<Action> due = pending.ToList();
+            pending.Clear();
+            due.ForEach(action => action());
         }
     }
 
@@ -275,11 +305,8 @@ namespace VoxelBusters.NativePlugins
 
     public class Sharing
     {
-        public ShareSheet LastShown { get; private set; }
-
         public void ShowView(ShareSheet sheet, Action<eShareResult> onCompletion)
         {
-            LastShown = sheet;
             Console.WriteLine("[share] " + sheet.Text + " (image " + sheet.ImagePath + ")");
             onCompletion(eShareResult.CLOSED);
         }
