@@ -139,11 +139,6 @@ namespace Heyzap
     {
         public static bool ViewerClosesEarly { get; set; }
 
-        public static bool BannerShowing
-        {
-            get { return HZBannerAd.showing; }
-        }
-
         public static void Reset()
         {
             ViewerClosesEarly = false;

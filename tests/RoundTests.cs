@@ -42,6 +42,8 @@ public class RoundTests
         Assert.Single(Engine.FindAll<ManagerManager>());
         Assert.Equal(score.ToString(), World.Text("LastScore"));
         Assert.Equal(score.ToString(), World.Text("BestScore"));
+        AudioController._.mixer.GetFloat("MusicVolume", out float music);
+        Assert.Equal(AudioController._.lowMusicLevel, music);
 
         world.Start();
         Assert.Equal(score, World.Stat("Score"));

@@ -222,9 +222,11 @@ public class RunTests
         Assert.DoesNotContain(coin, World.Field<List<GameObject>>(WorldCreator._, "inactiveHearts"));
         Assert.DoesNotContain(coin, World.Field<List<GameObject>>(WorldCreator._, "activeCurrency"));
 
-        Assert.True(World.RunUntil(() => coin.activeSelf, 30));
-        Assert.True(coin.GetComponent<SphereCollider>().enabled);
-        Assert.True(coin.GetComponent<MeshRenderer>().enabled);
+        List<GameObject> pooledHearts = World.Field<List<GameObject>>(WorldCreator._, "inactiveHearts");
+        Assert.True(World.RunUntil(() => pooledHearts.Count > 0, 1));
+        GameObject heart = pooledHearts[0];
+        Assert.True(World.RunUntil(() => coin.activeSelf && heart.activeSelf, 60));
+        Assert.All(new[] { coin, heart }, p => Assert.True(p.GetComponent<SphereCollider>().enabled && p.GetComponent<MeshRenderer>().enabled));
     }
 
     [Fact]

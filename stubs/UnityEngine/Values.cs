@@ -108,8 +108,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
