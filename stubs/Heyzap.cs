@@ -34,56 +34,72 @@ namespace Heyzap
         }
     }
 
-    public static class HZInterstitialAd
+    /// <summary>
+    /// One ad kind: available once fetched, used up when shown.
+    /// </summary>
+    internal class AdUnit
     {
-        internal static bool available;
-        internal static AdDisplayListener listener;
+        internal bool available;
+        internal AdDisplayListener listener;
 
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
-        }
-
-        public static void Fetch()
-        {
-            available = true;
-        }
-
-        public static bool IsAvailable()
-        {
-            return available;
-        }
-
-        public static void ShowWithOptions(HZShowOptions options)
+        internal void Show(string kind, string tag, string result)
         {
             if (available)
             {
                 available = false;
-                Console.WriteLine("[ads] interstitial shown");
-                listener?.Invoke("show", options.Tag);
-                listener?.Invoke("hide", options.Tag);
+                Console.WriteLine("[ads] " + kind + " shown");
+                listener?.Invoke("show", tag);
+                if (result != null)
+                {
+                    listener?.Invoke(result, tag);
+                }
+                listener?.Invoke("hide", tag);
             }
+        }
+    }
+
+    public static class HZInterstitialAd
+    {
+        internal static AdUnit unit = new AdUnit();
+
+        public static void SetDisplayListener(AdDisplayListener displayListener)
+        {
+            unit.listener = displayListener;
+        }
+
+        public static void Fetch()
+        {
+            unit.available = true;
+        }
+
+        public static bool IsAvailable()
+        {
+            return unit.available;
+        }
+
+        public static void ShowWithOptions(HZShowOptions options)
+        {
+            unit.Show("interstitial", options.Tag, null);
         }
     }
 
     public static class HZIncentivizedAd
     {
-        internal static bool available;
-        internal static AdDisplayListener listener;
+        internal static AdUnit unit = new AdUnit();
 
         public static void SetDisplayListener(AdDisplayListener displayListener)
         {
-            listener = displayListener;
+            unit.listener = displayListener;
         }
 
         public static void Fetch()
         {
-            available = true;
+            unit.available = true;
         }
 
         public static bool IsAvailable()
         {
-            return available;
+            return unit.available;
         }
 
         /// <summary>
@@ -91,14 +107,7 @@ namespace Heyzap
         /// </summary>
         public static void ShowWithOptions(HZIncentivizedShowOptions options)
         {
-            if (available)
-            {
-                available = false;
-                Console.WriteLine("[ads] rewarded ad shown");
-                listener?.Invoke("show", options.Tag);
-                listener?.Invoke(AdControl.ViewerClosesEarly ? "incentivized_result_incomplete" : "incentivized_result_complete", options.Tag);
-                listener?.Invoke("hide", options.Tag);
-            }
+            unit.Show("rewarded ad", options.Tag, AdControl.ViewerClosesEarly ? "incentivized_result_incomplete" : "incentivized_result_complete");
         }
     }
 
@@ -142,8 +151,10 @@ namespace Heyzap
         public static void Reset()
         {
             ViewerClosesEarly = false;
-            HZInterstitialAd.available = HZIncentivizedAd.available = HZBannerAd.showing = false;
-            HZInterstitialAd.listener = HZIncentivizedAd.listener = HZBannerAd.listener = null;
+            HZInterstitialAd.unit = new AdUnit();
+            HZIncentivizedAd.unit = new AdUnit();
+            HZBannerAd.showing = false;
+            HZBannerAd.listener = null;
         }
     }
 }

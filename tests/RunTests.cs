@@ -53,7 +53,7 @@ public class RunTests
     }
 
     [Fact]
-    public void TapInTheAirIsKeptUntilLandingButNotPastTheQueueTime()
+    public void TapsInTheAirAreQueuedOnlyNearLandingAndJustOffAnEdgeStillJump()
     {
         var world = new World();
         world.Run("click PlayButton ButtonPressed", "wait 0.2", "tap");
@@ -68,6 +68,12 @@ public class RunTests
         Assert.True(World.RunUntil(() => World.Field<bool>(Player, "lastGrounded"), 1));
         world.Run("wait 0.2");
         Assert.Equal(1f, Y, 2);
+
+        world = new World();
+        world.Run("click PlayButton ButtonPressed");
+        Assert.True(World.RunUntil(() => !World.Field<bool>(Player, "grounded") && World.Field<float>(Player, "yspeed") > 0 && World.Field<float>(Player, "extraJumpTimer") > 0, 30));
+        world.Run("tap", "wait 0.02");
+        Assert.True(World.Field<float>(Player, "yspeed") < 0);
     }
 
     [Fact]
