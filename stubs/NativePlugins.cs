@@ -295,7 +295,7 @@ namespace VoxelBusters.NativePlugins
     public class ShareSheet
     {
         public string Text { get; set; }
-        public string ImagePath { get; private set; }
+        internal string ImagePath { get; private set; }
 
         public void AttachImageAtPath(string path)
         {

@@ -78,9 +78,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheSelectedCharacterReplacesThePlaceholderAtEveryLoad()
+    public void TheSelectedCharacterReplacesThePlaceholderAtEveryLoadAndTheFirstLaunchGrantsCoins()
     {
         var world = new World();
+        Assert.Equal("75", World.Text("Coins"));
         for (int load = 0; load < 2; load++)
         {
             PlayerController player = PlayerController._;
@@ -93,17 +94,6 @@ public class MenuTests
             Assert.Same(player.transform, player.player);
             world.Run("key R", "wait 0.1");
         }
-    }
-
-    [Fact]
-    public void TheFirstLaunchGrantsStartingCoinsOnce()
-    {
-        var world = new World();
-        Assert.Equal("75", World.Text("Coins"));
-        PlayerController._.EndRun();
-        world.Start();
-        Assert.Equal(75, World.Stat("TotalCurrency"));
-        Assert.Equal("75", World.Text("Coins"));
     }
 
     [Fact]

@@ -45,7 +45,9 @@ public class RoundTests
         AudioController._.mixer.GetFloat("MusicVolume", out float music);
         Assert.Equal(AudioController._.lowMusicLevel, music);
 
+        int coins = World.Stat("TotalCurrency");
         world.Start();
+        Assert.Equal(coins, World.Stat("TotalCurrency"));
         Assert.Equal(score, World.Stat("Score"));
         Assert.Equal(score, World.Stat("TopScore"));
         Assert.Equal(score.ToString(), World.Text("BestScore"));

@@ -53,7 +53,7 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; internal set; } = ".";
         public static int targetFrameRate { get; set; }
-        public static string identifier { get; set; } = "com.example.floorislava";
+        public static string identifier { get; } = "com.example.floorislava";
 
         public static void OpenURL(string url)
         {
