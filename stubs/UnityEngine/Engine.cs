@@ -107,7 +107,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Every scene object with this name, active or not.
+        /// The first live scene object with this name, active or not.
         /// </summary>
         public static GameObject Find(string name)
         {
@@ -263,7 +263,7 @@ namespace UnityEngine
 
         private static IEnumerable<GameObject> SceneObjects()
         {
-            return objects.Where(go => !go.destroyed && !go.isAsset && go.activeInHierarchy && !go.IsAsset).ToList();
+            return objects.Where(go => go.activeInHierarchy && !go.IsAsset).ToList();
         }
 
         private static List<MonoBehaviour> Behaviours()
