@@ -74,13 +74,12 @@ public class FrameworkTests
     public void FloorWallsFollowTheKeysAndPlatformsAreNumbered()
     {
         var world = new World();
-        IEnumerable<float> walls = WorldCreator._.ActiveFloors.SelectMany(f => f.GetComponent<FloorScript>().DownAnimations).Select(w => w.transform.localEulerAngles.x);
         world.Run("wait 0.1", "key S", "wait 0.5");
-        Assert.All(walls, x => Assert.Equal(-45f, x, 0));
+        Assert.All(World.Walls, x => Assert.Equal(-45f, x, 0));
         world.Run("wait 0.6");
-        Assert.All(walls, x => Assert.Equal(-90f, x));
+        Assert.All(World.Walls, x => Assert.Equal(-90f, x));
         world.Run("key A", "wait 1.1");
-        Assert.All(walls, x => Assert.Equal(0f, x));
+        Assert.All(World.Walls, x => Assert.Equal(0f, x));
 
         List<GameObject> platforms = World.Field<List<GameObject>>(WorldCreator._, "activeObjects");
         Assert.Equal(Enumerable.Range(0, 16), platforms.Select(p => p.GetComponent<SpawnDebugger>().id));

@@ -135,11 +135,6 @@ public class RunTests
         get { return World.Field<WorldCreator.levelState>(LavaFloorController._, "currentState") == WorldCreator.levelState.Lava; }
     }
 
-    private static IEnumerable<float> Walls
-    {
-        get { return WorldCreator._.ActiveFloors.SelectMany(f => f.GetComponent<FloorScript>().DownAnimations).Select(w => w.transform.localEulerAngles.x); }
-    }
-
     [Fact]
     public void FloorTurnsToLavaAndBackAtTheSwitchPositions()
     {
@@ -151,20 +146,20 @@ public class RunTests
         List<GameObject> tilesBefore = WorldCreator._.ActiveFloors.ToList();
         world.Run("wait 1.1");
         Assert.Equal(0.4f, lavaPlane.localPosition.y, 3);
-        Assert.All(Walls, x => Assert.Equal(-90f, x));
+        Assert.All(World.Walls, x => Assert.Equal(-90f, x));
         Assert.Equal(1f, LavaFloorController._.fogScript.alpha);
         Assert.Equal(0.8f, RenderSettings.fogColor.r, 3);
         Assert.Same(AudioController._.lavaClip, AudioController._.sfxSource2.clip);
         Assert.Equal(1f, AudioController._.sfxSource2.volume);
         Assert.True(World.RunUntil(() => WorldCreator._.ActiveFloors.Except(tilesBefore).Any(), 10));
-        Assert.All(Walls, x => Assert.Equal(-90f, x));
+        Assert.All(World.Walls, x => Assert.Equal(-90f, x));
         world.Run("wait 3");
         Assert.True(Engine.Find("FloorIsLava(Clone)") == null);
 
         Assert.True(World.RunUntil(() => !Lava, 20));
         world.Run("wait 1.1");
         Assert.Equal(-1.1f, lavaPlane.localPosition.y, 3);
-        Assert.All(Walls, x => Assert.Equal(0f, x));
+        Assert.All(World.Walls, x => Assert.Equal(0f, x));
         Assert.Equal(0f, LavaFloorController._.fogScript.alpha);
         Assert.Equal(0.5f, RenderSettings.fogColor.r, 3);
         Assert.Equal(0f, AudioController._.sfxSource2.volume);

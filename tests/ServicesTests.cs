@@ -45,7 +45,6 @@ public class ServicesTests
         Assert.Equal("Ads off", World.Text("AdsState"));
 
         world.Start();
-        AdControl.Reset();
         output = world.Run("wait 12");
         Assert.DoesNotContain("banner shown", output);
         Assert.DoesNotContain("promo requested", output);

@@ -79,8 +79,9 @@ namespace UnityEngine
             float near = 0, far = maxDistance;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
-            float[] lo = { Min.x, Min.y, Min.z };
-            float[] hi = { Max.x, Max.y, Max.z };
+            Vector3 min = Min, max = Max;
+            float[] lo = { min.x, min.y, min.z };
+            float[] hi = { max.x, max.y, max.z };
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1e-8f)
