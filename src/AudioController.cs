@@ -222,7 +222,7 @@ public class AudioController : MonoBehaviour {
 
     public void StopLava()
     {
-        StartCoroutine(SlideVolumeLava(1, 0));
+        StartCoroutine(SlideVolumeLava(sfxSource2.volume, 0));
     }
 
     /// <summary>

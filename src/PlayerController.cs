@@ -201,8 +201,8 @@ public class PlayerController : MonoBehaviour {
 
 		if (jumpQueueTimer > 0.0f && !waitingAfterRevive) {
 			jumpQueueTimer -= Time.deltaTime;
-			// The queued jump fires on the first frame the player is grounded again.
-			if (grounded) {
+			// The queued jump fires on the first frame a living player is grounded again.
+			if (grounded && !dead) {
 				Jump ();
 			}
 		}
@@ -542,6 +542,7 @@ public class PlayerController : MonoBehaviour {
 		hearts = 3;
 		mercyInvincibility = 0.25f;
 		waitingAfterRevive = true;
+		AudioController._.StartGame();
 	}
 
 }

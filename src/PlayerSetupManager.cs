@@ -1,4 +1,5 @@
 using Alrenix.Framework.Events;
+using Alrenix.Framework.Stats;
 using Alrenix.Framework.Utility;
 using Alrenix.Module.Character;
 using System.Reflection;
@@ -48,6 +49,7 @@ public class PlayerSetupManager : MonoBehaviour
     {
         ES2.Save(false, FirstTimePlayingKey);
         SingletonClass<GameEventManager>.Instance.Notify("UpdateCurrency", new GameEventArgs(newCharacterStartCurrency));
+        Singleton<StatManager>.Instance.SaveAllStats();
     }
 
     private void GetCharacterItem()

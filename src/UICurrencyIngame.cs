@@ -10,9 +10,10 @@ public class UICurrencyIngame : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Subscribes before the first refresh so later "UpdateCurrency" events also update the
-        // text.
+        // Subscribes before the first refresh so later "UpdateCurrency" and "RewardTotalCurrency"
+        // events also update the text.
         SingletonClass<GameEventManager>.Instance.Subscribe("UpdateCurrency", UpdateText);
+        SingletonClass<GameEventManager>.Instance.Subscribe("RewardTotalCurrency", UpdateText);
         currencyText = GetComponent<Text>();
         UpdateText(this, null);
     }
@@ -33,8 +34,9 @@ public class UICurrencyIngame : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Must undo the subscription in Start, or the manager keeps calling into a destroyed
+        // Must undo the subscriptions in Start, or the manager keeps calling into a destroyed
         // component.
         SingletonClass<GameEventManager>.Instance.Unsubscribe("UpdateCurrency", UpdateText);
+        SingletonClass<GameEventManager>.Instance.Unsubscribe("RewardTotalCurrency", UpdateText);
     }
 }

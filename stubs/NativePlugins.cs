@@ -47,6 +47,7 @@ namespace VoxelBusters.NativePlugins
         public string Name { get; set; }
         public string ProductIdentifier { get; set; }
         public float Price { get; set; }
+        public bool IsConsumable { get; set; }
     }
 
     public enum eBillingTransactionState
@@ -91,6 +92,9 @@ namespace VoxelBusters.NativePlugins
         public static event PurchaseCompletion DidFinishProductPurchaseEvent;
         public static event RestoreCompletion DidFinishRestoringPurchasesEvent;
 
+        /// <summary>
+        /// The paid products that are not consumable: a store restores only those.
+        /// </summary>
         internal readonly List<string> bought = new List<string>();
 
         internal static void ClearEvents()
@@ -117,7 +121,7 @@ namespace VoxelBusters.NativePlugins
         {
             bool paid = StoreControl.Paid;
             Console.WriteLine("[store] buy " + product.ProductIdentifier + (paid ? ": paid" : ": not paid"));
-            if (paid)
+            if (paid && !product.IsConsumable)
             {
                 bought.Add(product.ProductIdentifier);
             }
@@ -230,7 +234,7 @@ namespace VoxelBusters.NativePlugins
         internal GameServices services;
 
         /// <summary>
-        /// The reported scores, best first; the second argument is the local user's best.
+        /// The local player's best, if reported; the second argument is the same score.
         /// </summary>
         public void LoadTopScores(Action<Score[], Score, string> onCompletion)
         {
@@ -241,7 +245,10 @@ namespace VoxelBusters.NativePlugins
 
     public class GameServices
     {
-        private readonly Dictionary<string, List<long>> reported = new Dictionary<string, List<long>>();
+        /// <summary>
+        /// Each board's best score of the local player, null until one is reported.
+        /// </summary>
+        private readonly Dictionary<string, long?> best = new Dictionary<string, long?>();
 
         public LocalUser LocalUser { get; } = new LocalUser();
 
@@ -252,34 +259,34 @@ namespace VoxelBusters.NativePlugins
 
         public Leaderboard CreateLeaderboardWithGlobalID(string globalId)
         {
-            if (!reported.ContainsKey(globalId))
+            if (!best.ContainsKey(globalId))
             {
-                reported[globalId] = new List<long>();
+                best[globalId] = null;
             }
             return new Leaderboard { id = globalId, services = this };
         }
 
         public void ReportScoreWithGlobalID(string globalId, long score, Action<bool, string> onCompletion)
         {
-            if (!LocalUser.IsAuthenticated || !reported.ContainsKey(globalId))
+            if (!LocalUser.IsAuthenticated || !best.ContainsKey(globalId))
             {
                 onCompletion(false, LocalUser.IsAuthenticated ? "no leaderboard " + globalId : "not signed in");
                 return;
             }
-            reported[globalId].Add(score);
+            best[globalId] = Math.Max(best[globalId] ?? score, score);
             onCompletion(true, null);
         }
 
         internal Score[] TopScores(string globalId)
         {
-            return reported[globalId].OrderByDescending(s => s)
-                .Select((s, i) => new Score { Rank = i + 1, User = "Player", Value = s }).ToArray();
+            best.TryGetValue(globalId, out long? score);
+            return score == null ? new Score[0] : new[] { new Score { Rank = 1, User = "Player", Value = score.Value } };
         }
 
         public void ShowLeaderboardUIWithGlobalID(string globalId, eLeaderboardTimeScope timeScope, Action<string> onCompletion)
         {
             Console.WriteLine("[leaderboard " + globalId + "]");
-            foreach (Score score in reported.ContainsKey(globalId) ? TopScores(globalId) : new Score[0])
+            foreach (Score score in TopScores(globalId))
             {
                 Console.WriteLine("  " + score.Rank + ". " + score.User + " " + score.Value);
             }

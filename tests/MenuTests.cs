@@ -82,6 +82,8 @@ public class MenuTests
     {
         var world = new World();
         Assert.Equal("75", World.Text("Coins"));
+        world.Start();
+        Assert.Equal("75", World.Text("Coins"));
         for (int load = 0; load < 2; load++)
         {
             PlayerController player = PlayerController._;

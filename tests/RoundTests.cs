@@ -78,6 +78,8 @@ public class RoundTests
         Assert.Equal(platform.z - Player.respawnDistanceFromEdge, Player.transform.position.z, 3);
         world.Run("wait 2");
         Assert.Equal(platform.z - Player.respawnDistanceFromEdge, Player.transform.position.z, 3);
+        AudioController._.mixer.GetFloat("MusicVolume", out float music);
+        Assert.Equal(0, music);
         Assert.False(Dead);
         world.Run("tap", "wait 1");
         Assert.True(Player.transform.position.z > platform.z + 2);

@@ -145,7 +145,9 @@ public class RunTests
         Assert.NotNull(Engine.Find("FloorIsLava(Clone)"));
         List<GameObject> tilesBefore = WorldCreator._.ActiveFloors.ToList();
         world.Run("wait 1.1");
-        Assert.Equal(0.4f, lavaPlane.localPosition.y, 3);
+        Assert.Equal(0.25f, lavaPlane.localPosition.y, 3);
+        Ray fromPlatformTop = new Ray(new Vector3(0, 1.001f, Player.transform.position.z), Vector3.down);
+        Assert.DoesNotContain(Physics.RaycastAll(fromPlatformTop, 0.2f * Player.timeScaleLimit), hit => hit.collider.tag == "Lava");
         Assert.All(World.Walls, x => Assert.Equal(-90f, x));
         Assert.Equal(1f, LavaFloorController._.fogScript.alpha);
         Assert.Equal(0.8f, RenderSettings.fogColor.r, 3);
@@ -163,6 +165,8 @@ public class RunTests
         Assert.Equal(0f, LavaFloorController._.fogScript.alpha);
         Assert.Equal(0.5f, RenderSettings.fogColor.r, 3);
         Assert.Equal(0f, AudioController._.sfxSource2.volume);
+        Player.Die(false, false);
+        Assert.False(World.RunUntil(() => AudioController._.sfxSource2.volume > 0f, 2));
     }
 
     [Fact]
@@ -186,8 +190,12 @@ public class RunTests
         world.Run("click PlayButton ButtonPressed");
         Assert.True(World.RunUntil(() => Lava, 20));
         Player.hearts = 0;
+        Assert.True(World.RunUntil(() => !World.Field<bool>(Player, "grounded") && World.Field<float>(Player, "extraJumpTimer") <= 0f, 30));
+        world.Run("tap");
         Assert.True(World.RunUntil(() => World.Field<bool>(Player, "dead"), 30));
         float y = Y;
+        world.Run("wait 0.05");
+        Assert.True(World.Field<float>(Player, "yspeed") >= 0f);
         Assert.True(Player.deathParticles.activeSelf);
         Assert.True(World.RunUntil(() => !ScoreController._.isInGame, 3));
         Assert.True(Y < y - 2.5f);

@@ -79,10 +79,14 @@ public class ServicesTests
 
         world.Run("click BuyButton DoIAP 1");
         Assert.Equal(575, World.Stat("TotalCurrency"));
+        Assert.Equal("575", World.Text("Coins"));
 
         heard.Clear();
         Assert.Contains("Purchase successfully restored", world.Run("click Settings OnRestorePurchasesPressed"));
         Assert.Contains(IAPEvents.onProductRestored, heard);
+        Assert.Equal(575, World.Stat("TotalCurrency"));
+        world.Start();
+        Assert.Equal(575, World.Stat("TotalCurrency"));
     }
 
     [Fact]
@@ -107,16 +111,18 @@ public class ServicesTests
         Assert.True(NPBinding.GameServices.LocalUser.IsAuthenticated);
         Assert.Equal(1, PlayerPrefs.GetInt("MGTDidSignIn"));
         GameEventManager.Instance.Notify("OnScoreIncrease", new GameEventArgs(14));
-        GameEventManager.Instance.Notify("Achievement", new GameEventArgs(3, 4));
+        GameEventManager.Instance.Notify("OnScoreIncrease", new GameEventArgs(9));
+        GameEventManager.Instance.Notify("Achievement", new GameEventArgs(29, 100));
         GameEventManager.Instance.Notify("Challenge", new GameEventArgs(6, 10));
         string board = world.Run("click LeaderboardButton OnButtonPress");
         Assert.Contains("[leaderboard Highscore]", board);
         Assert.Contains("1. Player 14", board);
+        Assert.DoesNotContain("2. Player", board);
 
         world.Run("click Managers LoadScore");
         ChimpLeaderBoard[] boards = Leaderboards.Instance.leaderboards;
         Assert.Equal(14, boards[0].scores[0].Value);
-        Assert.Equal(75, boards[2].scores[0].Value);
+        Assert.Equal(29, boards[2].scores[0].Value);
         Assert.Equal(6, boards[3].scores[0].Value);
 
         world.Start();

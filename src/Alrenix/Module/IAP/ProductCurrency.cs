@@ -1,4 +1,5 @@
 using Alrenix.Framework.Events;
+using Alrenix.Framework.Stats;
 using Alrenix.Framework.Utility;
 using UnityEngine;
 
@@ -22,6 +23,7 @@ namespace Alrenix.Module.IAP
         public override void Buy(int index, Product product)
         {
             GameEventManager.Instance.Notify("RewardTotalCurrency", new GameEventArgs(new object[] { product.productType.amount }));
+            StatManager.Instance.SaveAllStats();
             GameEventManager.Instance.Notify(ProductPurchaseTypeEvent.onProductPurchased, new GameEventArgs(new object[] { index, product }));
         }
     }

@@ -110,7 +110,7 @@ namespace Alrenix.Module.Leaderboard
             }
             
 
-            NPBinding.GameServices.ReportScoreWithGlobalID(global_ID, (long) value, OnReportScoreCompletion);
+            NPBinding.GameServices.ReportScoreWithGlobalID(global_ID, (long) Math.Round(value), OnReportScoreCompletion);
         }
 
 
