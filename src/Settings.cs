@@ -86,7 +86,12 @@ public class Settings : MonoBehaviour {
 	IEnumerator OpenFacebookPage() {
 		// Tries the app link first; if the app did not leave within the wait, the web page opens
 		// instead.
+		leftApp = false;
+#if UNITY_IOS
+		Application.OpenURL(facebookPageIOS);
+#else
 		Application.OpenURL(facebookPageAndroid);
+#endif
 		yield return new WaitForSeconds (0.3f);
 		// A pause during the wait means the native app took over, so the flag is cleared and the
 		// browser fallback is skipped.
@@ -98,6 +103,7 @@ public class Settings : MonoBehaviour {
 	}
 
 	IEnumerator OpenTwitterPage() {
+		leftApp = false;
 		Application.OpenURL(twitterPage);
 		yield return new WaitForSeconds (1.0f);
 		if (leftApp) {

@@ -81,10 +81,14 @@ public class ShareScreenshot : MonoBehaviour
     }
 
     /// <summary>
-    /// A new 500x500 render texture is made on every call and the old one is not released.
+    /// A new 500x500 render texture is made on every call and the previous one is released.
     /// </summary>
     IEnumerator Save(bool save)
     {
+        if (finalTex != null)
+        {
+            finalTex.Release();
+        }
         finalTex = new RenderTexture(500, 500, 0);
         GetComponent<Camera>().targetTexture = finalTex;
 
@@ -120,6 +124,7 @@ public class ShareScreenshot : MonoBehaviour
         {
             // save the screenshot to disk
             var bytes = newTex.EncodeToPNG();
+            Destroy(newTex);
             // Deletes first so the share sheet always gets the newest capture under the fixed file
             // name.
             File.Delete(SaveFolder + "/screenshot.png");

@@ -92,6 +92,13 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
+
+        /// <summary>
+        /// Frees the texture's memory on the graphics card; nothing is held here.
+        /// </summary>
+        public void Release()
+        {
+        }
     }
 
     public class Material : Object

@@ -138,6 +138,7 @@ namespace Alrenix.Module.Leaderboard
             else
             {
                 CreateLeaderBoard();
+                leaderBoard.LoadTopScores(OnLoadScoreCompletion);
             }
         }
 
