@@ -25,8 +25,7 @@ public class CurrencyScript : Pickup
         if (stat.type == StatDataType.Null)
             stat.SetValue(0);
 
-        int newStatValue = stat.GetValue<int>();
-        stat.SetValue(newStatValue += 1);
+        stat.SetValue(stat.GetValue<int>() + 1);
         SingletonClass<GameEventManager>.Instance.Notify("UpdateCurrency", new GameEventArgs(1));
 
         foreach (var particle in particles)

@@ -48,7 +48,7 @@ public class LavaFloorController : MonoBehaviour
             lavaFloorAnimation.DOPlayBackwards();
             // The popup is cloned from an inactive template under the same parent and destroyed
             // after 4 seconds.
-            poppup = (GameObject)Instantiate(floorIsLavaTextAnimation, floorIsLavaTextAnimation.transform.parent);
+            poppup = Instantiate(floorIsLavaTextAnimation, floorIsLavaTextAnimation.transform.parent);
             poppup.SetActive(true);
             Invoke("DeletePoppup", 4);
             StartCoroutine(ChangeFogColor(fogColor, oldFogColor));

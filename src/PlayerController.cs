@@ -116,7 +116,7 @@ public class PlayerController : MonoBehaviour {
 		deathParticles.SetActive (false);
 		startTimeScale = timeScale;
         Application.targetFrameRate = 60;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		beginCameraOffset = mainCamera.transform.position - player.position;
 	}
 
@@ -358,16 +358,16 @@ public class PlayerController : MonoBehaviour {
 		grounded = false;
 		this.jumpOnFireParticles.Play ();
 		this.animator.SetBool ("Take Damage", true);
-		var s = Instantiate (heartPrefab, player.transform) as GameObject;
+		var heart = Instantiate (heartPrefab, player.transform);
 		// The heart is repositioned every frame by HeartCoroutine, so this first value lasts only
 		// one frame.
-		s.transform.localPosition = player.position + Vector3.up * 2.5f;
-		var tweenArray = s.GetComponents<DOTweenAnimation> ();
+		heart.transform.localPosition = player.position + Vector3.up * 2.5f;
+		var tweenArray = heart.GetComponents<DOTweenAnimation> ();
 		foreach (DOTweenAnimation t in tweenArray) {
 			t.DOPlay ();
 		}
 
-		StartCoroutine (HeartCoroutine (s));
+		StartCoroutine (HeartCoroutine (heart));
 		yspeed = -lavaAutoJumpSpeed;
 	}
 
@@ -389,7 +389,6 @@ public class PlayerController : MonoBehaviour {
 		// respawnDistanceFromEdge.
 		Vector3 position = WorldCreator._.getCenter (WorldCreator._.GetObject (3).GetComponent<BoxCollider> ());
 		position += Vector3.forward * -respawnDistanceFromEdge;
-		float distance = position.z - player.position.z;
 		player.position = position;
 		cameraAhead = Vector3.zero;
 		StartCoroutine (ResetCamera ());

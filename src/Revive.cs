@@ -60,7 +60,7 @@ public class Revive : MonoBehaviour
 
         var revivePanel = ReviveUI._.transform.GetChild(0).gameObject;
         Active = true;
-        ReviveUI._.GetComponent<ReviveUI>().timer = ReviveTimer;
+        ReviveUI._.timer = ReviveTimer;
         revivePanel.SetActive(true);
 
         // The panel is assumed to be the first child of the ReviveUI object.
@@ -90,7 +90,7 @@ public class Revive : MonoBehaviour
     public void DoNotRevive()
     {
         PlayerController._.EndRun();
-        ReviveUI._.GetComponent<ReviveUI>().Close();
+        ReviveUI._.Close();
 
         Active = false;
     }

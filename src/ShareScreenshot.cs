@@ -100,7 +100,7 @@ public class ShareScreenshot : MonoBehaviour
         var rt = screenshotSlot.GetComponent<RectTransform>();
         // Matches the slot's aspect to the screen: a 400-wide slot on a 1080x1920 screen becomes
         // 400 * 1.78 = about 711 high.
-        float ratio = (float)Screen.height / (float)Screen.width;
+        float ratio = (float)Screen.height / Screen.width;
         float height = (rt.rect.width * ratio);
         rt.sizeDelta = new Vector2(rt.sizeDelta.x, height);
         rt.localScale = Vector3.one;

@@ -71,7 +71,6 @@ namespace Alrenix.Module.Leaderboard
             if (type.Equals(LeaderboardType.Statistic))
             {
                 Stat stat = data.GetStat(this.stat);
-                stat.GetStatEvent();
                 GameEventManager.Instance.Subscribe(stat.GetStatEvent(), UpdateLeaderBoard);
             }
             else
