@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
+using Alrenix.Framework.Events;
+using Alrenix.Framework.Stats;
+using Alrenix.Framework.Utility;
 
 /// <summary>
 /// Runs the player with its own gravity and raycasts instead of physics, and scales Time.timeScale
@@ -484,11 +487,11 @@ public class PlayerController : MonoBehaviour {
 		ScoreController._.score = 0;
 
 		// The second value in these events is passed through without being interpreted here.
-		Alrenix.Framework.Utility.SingletonClass<Alrenix.Framework.Events.GameEventManager>.Instance.Notify("OnScoreIncrease", new Alrenix.Framework.Events.GameEventArgs(new object[] {
+		SingletonClass<GameEventManager>.Instance.Notify("OnScoreIncrease", new GameEventArgs(new object[] {
 			0,
 			878565631
 		}));
-		Alrenix.Framework.Utility.SingletonClass<Alrenix.Framework.Events.GameEventManager>.Instance.Notify("UpdateScore", new Alrenix.Framework.Events.GameEventArgs(new object[] {
+		SingletonClass<GameEventManager>.Instance.Notify("UpdateScore", new GameEventArgs(new object[] {
 			0,
 			878565631
 		}));
@@ -514,15 +517,15 @@ public class PlayerController : MonoBehaviour {
 		}
 		
 		ScoreController._.ResetObjects ();
-		Alrenix.Framework.Utility.SingletonClass<Alrenix.Framework.Events.GameEventManager>.Instance.Notify("OnScoreIncrease", new Alrenix.Framework.Events.GameEventArgs(new object[] {
+		SingletonClass<GameEventManager>.Instance.Notify("OnScoreIncrease", new GameEventArgs(new object[] {
 			ScoreController._.score
 		}));
-		Alrenix.Framework.Utility.SingletonClass<Alrenix.Framework.Events.GameEventManager>.Instance.Notify("UpdateScore", new Alrenix.Framework.Events.GameEventArgs(new object[] {
+		SingletonClass<GameEventManager>.Instance.Notify("UpdateScore", new GameEventArgs(new object[] {
 			ScoreController._.score
 		}));
 
 		
-        Alrenix.Framework.Utility.Singleton<Alrenix.Framework.Stats.StatManager>.Instance.SaveAllStats();
+        Singleton<StatManager>.Instance.SaveAllStats();
         AudioController._.StopLava();
         // The run ends by reloading the active scene, which rebuilds all objects in it.
         Invoke ("ResetScene", toWaitTime);

@@ -1,4 +1,6 @@
 using UnityEngine;
+using Alrenix.Framework.Stats;
+using Alrenix.Framework.Utility;
 
 /// <summary>
 /// Scene singleton that decides if a revive is offered and drives the revive panel and the rewarded
@@ -29,7 +31,7 @@ public class Revive : MonoBehaviour
 
     bool ReviveRequirementsMet()
     {
-        var highScore = Alrenix.Framework.Utility.Singleton <Alrenix.Framework.Stats.StatManager>.Instance.GetStatFromName("TopScore").value.GetValue<int>();
+        var highScore = Singleton<StatManager>.Instance.GetStatFromName("TopScore").value.GetValue<int>();
         var currentScore = ScoreController._.score;
 
         // With a TopScore of 0 this is infinity (or NaN at score 0), so the check depends on float

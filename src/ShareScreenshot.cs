@@ -4,6 +4,7 @@ using System.Collections;
 using System.IO;
 using VoxelBusters.NativePlugins;
 using Alrenix.Framework.Stats;
+using Alrenix.Framework.Utility;
 using UnityEngine.Events;
 
 /// <summary>
@@ -69,7 +70,7 @@ public class ShareScreenshot : MonoBehaviour
         // coroutine to start.
         gameObject.SetActive(true);
 
-        string scorestring = Alrenix.Framework.Utility.Singleton<Alrenix.Framework.Stats.StatManager>.Instance.GetStatFromName("Score").value.ToString();
+        string scorestring = Singleton<StatManager>.Instance.GetStatFromName("Score").value.ToString();
 
         // Both placeholders are replaced in the template on every call, so editing shareText in
         // the inspector takes effect on the next share.

@@ -18,7 +18,7 @@ public class UICurrencyIngame : MonoBehaviour
         UpdateText(this, null);
     }
 
-    Alrenix.Framework.Stats.StatValue value;
+    StatValue value;
 
     private void UpdateText(object sender, GameEventArgs args)
     {
